@@ -300,8 +300,9 @@ public class Boss : MonoBehaviour
                 }
                 else if (gameManager.partyMembers[0].HP + gameManager.partyMembers[1].HP + gameManager.partyMembers[2].HP > 0)
                 {
-                    // Retries when a splash target is dead; the recursion ends because with fewer
-                    // than two alive the first branch is taken.
+                    // Retries with new targets when a splash target is dead; GetRandID marks living
+                    // members, so the retry hits.
+                    GetRandID();
                     Attack();
                 }
                 else
@@ -311,6 +312,7 @@ public class Boss : MonoBehaviour
             }
             else if (gameManager.partyMembers[0].HP + gameManager.partyMembers[1].HP + gameManager.partyMembers[2].HP > 0)
             {
+                GetRandID();
                 Attack();
             }
             else
@@ -600,12 +602,12 @@ public class Boss : MonoBehaviour
     {
         if (HPtoAdd <= 0)
         {
-            // Armor adds to damage here: with armor 20, a hit of -10 becomes ceil(-10 - 2) = -12.
+            // Armor reduces damage here: with armor 20, a hit of -10 becomes ceil(-10 + 2) = -8.
             // CeilToInt rounds toward zero for negatives.
-            HP += Mathf.CeilToInt(HPtoAdd + HPtoAdd * (armor / 100f));
+            HP += Mathf.CeilToInt(HPtoAdd - HPtoAdd * (armor / 100f));
 
             GameObject damageTextTemp = SimplePool.Spawn(damageText, new Vector3(this.transform.position.x + 0.25f + Random.Range(-0.25f, 0.25f), transform.position.y + 0.5f, -2), Quaternion.identity);
-            damageTextTemp.GetComponent<DamageText>().UpdateText("" + Mathf.CeilToInt(HPtoAdd + HPtoAdd * (armor / 100f)));
+            damageTextTemp.GetComponent<DamageText>().UpdateText("" + Mathf.CeilToInt(HPtoAdd - HPtoAdd * (armor / 100f)));
 
             anim.Play("EnemyHurt");
         }

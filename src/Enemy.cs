@@ -176,13 +176,13 @@ public class Enemy : MonoBehaviour
     {
         if (HPtoAdd <= 0)
         {
-            // Armor is a percent of the hit added on top. For example, -10 with armor 20 gives
-            // -12, and -10 with armor 15 gives -11.5, which CeilToInt rounds to -11.
-            HP += Mathf.CeilToInt(HPtoAdd + (HPtoAdd * (armor / 100f)));
+            // Armor is a percent of the hit taken off. For example, -10 with armor 20 gives -8,
+            // and -10 with armor 15 gives -8.5, which CeilToInt rounds to -8.
+            HP += Mathf.CeilToInt(HPtoAdd + (-HPtoAdd * (armor / 100f)));
             if (damageText)
             {
                 GameObject go = SimplePool.Spawn(damageText, new Vector3(transform.position.x + 0.25f + Random.Range(-0.25f, 0.25f), transform.position.y + 0.5f, -2), Quaternion.identity);
-                go.GetComponent<DamageText>().UpdateText(string.Empty + Mathf.CeilToInt(HPtoAdd + (HPtoAdd * (armor / 100f))));
+                go.GetComponent<DamageText>().UpdateText(string.Empty + Mathf.CeilToInt(HPtoAdd + (-HPtoAdd * (armor / 100f))));
             }
 
             anim.Play("EnemyHurt");

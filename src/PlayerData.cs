@@ -109,5 +109,8 @@ public class PlayerData : MonoBehaviour
 
     public void WipeData()
     {
+        PlayerPrefs.DeleteAll();
+        // Resetting the upgrades too keeps the next save from writing the old values back.
+        upgrades.WipeDatabase();
     }
 }

@@ -419,7 +419,7 @@ public class PlayerManager : MonoBehaviour
         {
             upcomingHealBarRect.localPosition = upcomingHealBarPos[castingOnID].position;
             // The revive preview adds a third of max HP by integer division, so 100 becomes 33.
-            upcomingHealBar.fillAmount = (float)(gameManager.partyMembers[castingOnID].HP + (gameManager.partyMembers[partyMemberID].maxHP / 3)) / gameManager.partyMembers[castingOnID].maxHP;
+            upcomingHealBar.fillAmount = (float)(gameManager.partyMembers[castingOnID].HP + (gameManager.partyMembers[castingOnID].maxHP / 3)) / gameManager.partyMembers[castingOnID].maxHP;
         }
     }
 

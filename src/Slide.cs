@@ -3,7 +3,8 @@ using UnityEngine;
 public class Slide : MonoBehaviour {
 
     /// <summary>
-    /// Only the position of each Rect is used; [0] is the shown spot, [1] the hidden one.
+    /// Only the position of each Rect is used. SlideOut moves from [0] to [1], and GameOver and
+    /// WinGame call it to show their panels, so [0] is the hidden spot and [1] the shown one.
     /// </summary>
     public Rect[] SlidePos;
     private float slideLerp;
