@@ -125,6 +125,7 @@ public class MenuTests : Play
         Assert.Contains(source.clips, c => c.name == "MenuMusic");
         ui.ToggleMusic();
         Assert.Empty(source.clips);
+        audio.GetComponent<PlaySound>().PlaySoundID();
         Wait(3f);
         Assert.Empty(source.clips);
         ui.ToggleMusic();
