@@ -61,6 +61,7 @@ public static class Program
             else if (words[0] == "press" && words.Length >= 2)
             {
                 Press(words[1], words.Length == 3 ? words[2] : null);
+                Host.Step(1f / 30f);
             }
             else if (words[0] == "key" && words.Length == 2)
             {

@@ -318,6 +318,16 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void TwoTapsOnTheAdInARowPayOnce()
+    {
+        GameManager gm = StartGame();
+        gm.goldEarned = 10;
+        Program.Run("press AdManager.ShowRewardedAd");
+        Program.Run("press AdManager.ShowRewardedAd");
+        Assert.Equal(12, gm.goldEarned);
+    }
+
+    [Fact]
     public void KillingTheFinalBossWinsAndEndlessModeGoesOnWithEveryZone()
     {
         GameManager gm = StartGame();
