@@ -32,8 +32,8 @@ public class Fade : MonoBehaviour {
         if (disable == false)
         {
             // lerp reaches 1, the full colour, after fadeTime seconds. SmoothStep clamps above 1,
-            // so later frames keep colors[1].
-            if (lerp < fadeTime)
+            // so the last frame sets colors[1].
+            if (lerp < 1f)
             {
                 lerp += Time.deltaTime / fadeTime;
                 // Needs an Image on this object, because image stays unset otherwise.

@@ -170,6 +170,8 @@ public class PartyMember : MonoBehaviour
         // 33.
         HP = (maxHP / 3);
         healthBar.fillAmount = (float)HP / (float)maxHP;
+        // A bleed from before the fall ends with it and does not go on after the revive.
+        damageOverTime = false;
     }
 
     private void DisablePartyMember()
@@ -242,11 +244,11 @@ public class PartyMember : MonoBehaviour
         // remaining slot without checking its HP, so Attack re-checks HP and retries when that
         // slot is also dead.
         int temp = candidateList[Random.Range(0, candidateList.Count)];
-        if (gameManager.enemies[temp].HP <= 0)
+        if (gameManager.enemies[temp] == null || gameManager.enemies[temp].HP <= 0)
         {
             candidateList.Remove(temp);
             temp = candidateList[Random.Range(0, candidateList.Count)];
-            if (gameManager.enemies[temp].HP <= 0)
+            if (gameManager.enemies[temp] == null || gameManager.enemies[temp].HP <= 0)
             {
                 candidateList.Remove(temp);
                 randID = candidateList[0];
@@ -331,8 +333,8 @@ public class PartyMember : MonoBehaviour
             {
                 HP = maxHP;
             }
-            // A damage-over-time tick that lands here stops further ticks, since ModifyHealth
-            // ignores a disabled member.
+            // A damage-over-time tick that lands here stops further ticks, since Update skips a
+            // disabled member and a revive ends the bleed.
             if (HP <= 0)
             {
                 // Disabling before clamping HP to zero means the game-over check in
@@ -348,13 +350,13 @@ public class PartyMember : MonoBehaviour
     public void PauseCombat()
     {
         pause = true;
-        // Pausing also sets disabled, so unpausing re-enables even a member that was knocked out.
+        // Pausing also sets disabled; unpausing re-enables only a member that is still standing.
         disabled = true;
     }
 
     public void UnpauseCombat()
     {
         pause = false;
-        disabled = false;
+        disabled = HP <= 0;
     }
 }

@@ -200,6 +200,7 @@ public class PlayerManager : MonoBehaviour
                             {
                                 gameManager.partyMembers[castingOnID].ResurrectPartyMember();
                                 ResetTargets();
+                                ResetUpcomingHealBar();
 
                                 // A revive costs half of max mana by integer division, e.g. 101
                                 // max gives 50.
@@ -212,7 +213,7 @@ public class PlayerManager : MonoBehaviour
                                 rezTimer = 0;
                                 healBar.fillAmount = castTimer / castSpeed;
                                 healBar2.fillAmount = castTimer / castSpeed;
-                                healBar2Text.text = "Casting " + healCastType + ": " + Mathf.FloorToInt((rezTimer / rezSpeed) * 100) + " %";
+                                healBar2Text.text = "Idle";
                                 healBarFrame.sprite = healBarGreen;
                                 healingIndicator.HideIndicator();
                                 playSound.PlaySoundID();
@@ -398,6 +399,7 @@ public class PlayerManager : MonoBehaviour
                 {
                     castingOnID = partyMemberID;
                     castTimer = 0;
+                    rezTimer = 0;
                 }
             } else
             {

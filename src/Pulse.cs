@@ -24,13 +24,12 @@ public class Pulse : MonoBehaviour
     {
         if (!hasGrown)
         {
-            // SmoothStep clamps at 1, so the easing finishes after 1.5 seconds whatever lerpTime
-            // is.
-            rect.localScale = Vector2.Lerp(scaleAmounts[0], scaleAmounts[1], Mathf.SmoothStep(0, 1, lerpTimer / 1.5f));
+            // The easing finishes after lerpTime seconds, just as the direction flips.
+            rect.localScale = Vector2.Lerp(scaleAmounts[0], scaleAmounts[1], Mathf.SmoothStep(0, 1, lerpTimer / lerpTime));
         }
         else
         {
-            rect.localScale = Vector2.Lerp(scaleAmounts[1], scaleAmounts[0], Mathf.SmoothStep(0, 1, lerpTimer / 1.5f));
+            rect.localScale = Vector2.Lerp(scaleAmounts[1], scaleAmounts[0], Mathf.SmoothStep(0, 1, lerpTimer / lerpTime));
         }
 
         lerpTimer += Time.deltaTime;

@@ -33,6 +33,16 @@ public class EffectsTests : Play
     }
 
     [Fact]
+    public void AShortFadeAndPulseStillReachTheirEnds()
+    {
+        Find<Fade>().fadeTime = 0.5f;
+        Find<Pulse>().lerpTime = 1f;
+        Wait(0.97f);
+        Assert.Equal(0f, Find<Fade>().GetComponent<Image>().color.a);
+        Assert.Equal(1.1f, Find<Pulse>().transform.localScale.x, 2);
+    }
+
+    [Fact]
     public void GameCameraScalesTheIndicatorsPulseAndParticlesExpire()
     {
         GameManager gm = StartGame();

@@ -73,6 +73,7 @@ public class GameTests : Play
         Assert.Equal("Attack", gm.partyMembers[0].GetComponent<Animator>().state);
         Assert.True(Active("DamageText(Clone)") > 0);
 
+        gm.partyMembers[2].ModifyHealth(-100000);
         foreach (PartyMember member in gm.partyMembers)
         {
             member.PauseCombat();
@@ -87,6 +88,7 @@ public class GameTests : Play
         }
         Wait(2f);
         Assert.True(boss.HP < boss.maxHP);
+        Assert.True(gm.partyMembers[2].disabled);
     }
 
     [Fact]
@@ -210,13 +212,22 @@ public class GameTests : Play
         PauseEnemies(gm);
         PlayerManager player = Find<PlayerManager>();
         PartyMember archer = gm.partyMembers[1];
-        archer.ModifyHealth(-100000);
+        gm.partyMembers[2].ModifyHealth(-100000);
+        // A killing hit that bleeds: the bleed must not outlive the fall.
+        gm.AttackPartyMember(1, 1000, true);
         Assert.True(archer.disabled);
+        player.TargetWizard();
+        Wait(1.5f);
+        // Switching to another fallen member starts the revive over.
         player.TargetArcher();
-        Wait(3.2f);
+        Wait(2.5f);
+        Assert.True(archer.disabled);
+        Wait(0.7f);
         Assert.Equal(110 / 3, archer.HP);
         Assert.False(archer.disabled);
         Assert.Equal(50, player.mana);
+        Wait(1f);
+        Assert.Equal(110 / 3, archer.HP);
 
         player.mana = 5;
         player.TargetKnight();
