@@ -182,7 +182,7 @@ public class Enemy : MonoBehaviour
             if (damageText)
             {
                 GameObject go = SimplePool.Spawn(damageText, new Vector3(transform.position.x + 0.25f + Random.Range(-0.25f, 0.25f), transform.position.y + 0.5f, -2), Quaternion.identity);
-                go.GetComponent<DamageText>().UpdateText(string.Empty + Mathf.CeilToInt(HPtoAdd + (-HPtoAdd * (armor / 100f))));
+                go.GetComponent<DamageText>().UpdateText("" + Mathf.CeilToInt(HPtoAdd + (-HPtoAdd * (armor / 100f))));
             }
 
             anim.Play("EnemyHurt");

@@ -470,11 +470,11 @@ public class GameManager : MonoBehaviour
         if (boss)
         {
             // The text is only rebuilt when the fill changes.
-            if ((float)boss.HP / (float)boss.maxHP != enemyHealthbar.fillAmount)
+            if ((float)boss.HP / boss.maxHP != enemyHealthbar.fillAmount)
             {
-                enemyHealthbar.fillAmount = (float)boss.HP / (float)boss.maxHP;
+                enemyHealthbar.fillAmount = (float)boss.HP / boss.maxHP;
                 enemyHealthText.text = "Wave " + wave + ": " + boss.HP + "/" + boss.maxHP;
-                bossHealthBar.fillAmount = (float)boss.HP / (float)boss.maxHP;
+                bossHealthBar.fillAmount = (float)boss.HP / boss.maxHP;
             }
         }
         else if (gameWon == false || endlessMode)
@@ -482,34 +482,34 @@ public class GameManager : MonoBehaviour
             // Four slots are assumed, matching the spawn loop's four enemies.
             int tH = enemies[0].HP + enemies[1].HP + enemies[2].HP + enemies[3].HP;
             int tMH = enemies[0].maxHP + enemies[1].maxHP + enemies[2].maxHP + enemies[3].maxHP;
-            if ((float)tH / (float)tMH != enemyHealthbar.fillAmount)
+            if ((float)tH / tMH != enemyHealthbar.fillAmount)
             {
-                enemyHealthbar.fillAmount = (float)tH / (float)tMH;
+                enemyHealthbar.fillAmount = (float)tH / tMH;
                 enemyHealthText.text = "Wave " + wave + ": " + tH + "/" + tMH;
             }
 
             for (int i = 0; i < enemies.Count; i++)
             {
-                enemyHealthBars[i].fillAmount = (float)enemies[i].HP / (float)enemies[i].maxHP;
+                enemyHealthBars[i].fillAmount = (float)enemies[i].HP / enemies[i].maxHP;
             }
         }
     }
 
     public void UpdatePartyHealthbars()
     {
-        if (PM1Healthbar.fillAmount != (float)partyMembers[0].HP / (float)partyMembers[0].maxHP)
+        if (PM1Healthbar.fillAmount != (float)partyMembers[0].HP / partyMembers[0].maxHP)
         {
-            PM1Healthbar.fillAmount = (float)partyMembers[0].HP / (float)partyMembers[0].maxHP;
+            PM1Healthbar.fillAmount = (float)partyMembers[0].HP / partyMembers[0].maxHP;
 
         }
-        if (PM2Healthbar.fillAmount != (float)partyMembers[1].HP / (float)partyMembers[1].maxHP)
+        if (PM2Healthbar.fillAmount != (float)partyMembers[1].HP / partyMembers[1].maxHP)
         {
-            PM2Healthbar.fillAmount = (float)partyMembers[1].HP / (float)partyMembers[1].maxHP;
+            PM2Healthbar.fillAmount = (float)partyMembers[1].HP / partyMembers[1].maxHP;
 
         }
-        if (PM3Healthbar.fillAmount != (float)partyMembers[2].HP / (float)partyMembers[2].maxHP)
+        if (PM3Healthbar.fillAmount != (float)partyMembers[2].HP / partyMembers[2].maxHP)
         {
-            PM3Healthbar.fillAmount = (float)partyMembers[2].HP / (float)partyMembers[2].maxHP;
+            PM3Healthbar.fillAmount = (float)partyMembers[2].HP / partyMembers[2].maxHP;
         }
 
         PM1HealthText.text = partyMembers[0].HP + "/" + partyMembers[0].maxHP;

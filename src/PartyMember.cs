@@ -169,7 +169,7 @@ public class PartyMember : MonoBehaviour
         // Revival always restores a third of max HP, by integer division. Example: maxHP 100 gives
         // 33.
         HP = (maxHP / 3);
-        healthBar.fillAmount = (float)HP / (float)maxHP;
+        healthBar.fillAmount = (float)HP / maxHP;
         // A bleed from before the fall ends with it and does not go on after the revive.
         damageOverTime = false;
     }
@@ -193,12 +193,8 @@ public class PartyMember : MonoBehaviour
 
     void Attack()
     {
-        int chanceToMiss;
-        int randDamage;
-
         // Damage is uniform from 0 to maxDamage inclusive; a roll of 0 acts as the miss.
-        chanceToMiss = Random.Range(0, maxDamage + 1);
-        randDamage = chanceToMiss;
+        int randDamage = Random.Range(0, maxDamage + 1);
 
         if (gameManager.boss)
         {
@@ -314,7 +310,7 @@ public class PartyMember : MonoBehaviour
                 // The shown number repeats the armor formula above, so both must change together
                 // or the popup will disagree with the HP lost.
                 tempText.GetComponent<DamageText>().UpdateText("" + Mathf.FloorToInt(HPtoAdd + (-HPtoAdd * (armor / 100f))));
-                healthBar.fillAmount = (float)HP / (float)maxHP;
+                healthBar.fillAmount = (float)HP / maxHP;
                 hurtSound.PlaySoundID();
                 armorSound.PlaySoundID();
                 anim.Play("Hurt");
@@ -325,7 +321,7 @@ public class PartyMember : MonoBehaviour
                 HP += HPtoAdd;
                 GameObject tempText = SimplePool.Spawn(healText, new Vector3(transform.position.x + 0.25f + Random.Range(-0.25f, 0.25f), transform.position.y + 0.5f, -2f), Quaternion.identity);
                 tempText.GetComponent<DamageText>().UpdateText("+" + HPtoAdd);
-                healthBar.fillAmount = (float)HP / (float)maxHP;
+                healthBar.fillAmount = (float)HP / maxHP;
             }    
 
             //Caps for HP
