@@ -480,12 +480,12 @@ public class GameManager : MonoBehaviour
         else if (gameWon == false || endlessMode)
         {
             // Four slots are assumed, matching the spawn loop's four enemies.
-            int tH = enemies[0].HP + enemies[1].HP + enemies[2].HP + enemies[3].HP;
-            int tMH = enemies[0].maxHP + enemies[1].maxHP + enemies[2].maxHP + enemies[3].maxHP;
-            if ((float)tH / tMH != enemyHealthbar.fillAmount)
+            int totalHP = enemies[0].HP + enemies[1].HP + enemies[2].HP + enemies[3].HP;
+            int totalMaxHP = enemies[0].maxHP + enemies[1].maxHP + enemies[2].maxHP + enemies[3].maxHP;
+            if ((float)totalHP / totalMaxHP != enemyHealthbar.fillAmount)
             {
-                enemyHealthbar.fillAmount = (float)tH / tMH;
-                enemyHealthText.text = "Wave " + wave + ": " + tH + "/" + tMH;
+                enemyHealthbar.fillAmount = (float)totalHP / totalMaxHP;
+                enemyHealthText.text = "Wave " + wave + ": " + totalHP + "/" + totalMaxHP;
             }
 
             for (int i = 0; i < enemies.Count; i++)
